@@ -245,6 +245,12 @@ namespace TrustedPlatformManager
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
     public class CPlatformManagerClass : TrustedPlatformManager.IPlatformManager, TrustedPlatformManager.CPlatformManager, TrustedPlatformManager.IPlatformManagerEvents_Event
     {
+        public virtual extern bool Enabled { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+
+        public virtual extern bool Owned { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+
+        public virtual extern event TrustedPlatformManager.IPlatformManagerEvents_OwnershipTakenEventHandler OwnershipTaken;
+
         /// <summary>
         /// These members return void, so failure is seen only as a COMException raised from the
         /// HRESULT.
@@ -449,6 +455,10 @@ namespace TrustedPlatformManager
     [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable | System.Runtime.InteropServices.TypeLibTypeFlags.FDual)]
     public interface IPlatformManager
     {
+        bool Enabled { get; }
+
+        bool Owned { get; }
+
         [System.Runtime.InteropServices.DispId(7)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void TakeOwnership();
@@ -482,10 +492,9 @@ namespace TrustedPlatformManager
     }
 
     /// <summary>
-    /// The delegate is hidden from COM and from type library browsers. It is the managed signature
+    /// The delegate is hidden from COM. It is the managed signature
     /// the sink invokes, taking no arguments and returning nothing.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(false)]
-    [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public delegate void IPlatformManagerEvents_OwnershipTakenEventHandler();
 }
