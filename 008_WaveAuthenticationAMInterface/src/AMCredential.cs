@@ -309,7 +309,7 @@ namespace Wave.Authentication.AMInterface
 											keyName, 
 											credName, 
 											appName, 
-											AuthenticationManager.OperationType.OP_ADD,
+											AuthenticationManager.OperationType.ADD_SECRET,
 											(IntPtr) this.hWnd, 
 											spUser
 											);
@@ -429,7 +429,7 @@ namespace Wave.Authentication.AMInterface
 											keyName,
 											credName,
 											appName,
-											AuthenticationManager.OperationType.OP_GET,
+											AuthenticationManager.OperationType.GET_SECRET,
 											(IntPtr) this.hWnd, 
 											user
 											);
@@ -534,7 +534,7 @@ namespace Wave.Authentication.AMInterface
 										keyName,
 										credName,
 										System.Windows.Forms.Application.ExecutablePath,
-										AuthenticationManager.OperationType.OP_DEL,
+										AuthenticationManager.OperationType.REMOVE_SECRET,
 										(IntPtr) this.hWnd, 
 										spUser
 										);
@@ -672,7 +672,7 @@ namespace Wave.Authentication.AMInterface
 						keyName,
 						credName,
 						appName, 
-						AuthenticationManager.OperationType.OP_ENROLL,
+						AuthenticationManager.OperationType.INITIALIZE_VAULT,
 						(IntPtr) this.hWnd, 
 						spUser
 					);
@@ -1221,7 +1221,7 @@ namespace Wave.Authentication.AMInterface
 						null, 
 						null,
 						System.Windows.Forms.Application.ExecutablePath,
-						AuthenticationManager.OperationType.OP_REENROLL,
+						AuthenticationManager.OperationType.CLEAR_VAULT,
 						(IntPtr) this.hWnd, 
 						spUser
 					);

@@ -233,6 +233,44 @@ namespace Wave.Authentication
 			, string dlgCaption, string dlgLabel, string dlgBitmapPath, string appPath
 			, IntPtr hWnd, string secretData)
 		{
+			try
+			{
+				IWSUser2 spUser = GetWSUser(hostName);
+				if (userName == String.Empty)
+				{
+					spUser.LoadCurrent();
+				}
+				else
+				{
+					spUser.LoadByName(domainName, userName);
+				}
+
+				int status = AuthorizeUser(hostName, domainName, userName, keyId,
+					keyName, credName, appPath, OperationType.ADD_SECRET, hWnd, spUser);
+				if (status == (int)ERROR.ERROR_CANCELLED)
+				{
+					return status;
+				}
+				if (status != 0)
+				{
+					return (int)ERROR.ERROR_ACCESS_DENIED;
+				}
+
+				IWSRecallForm oForm = spUser.GetRecallForm(appPath);
+				oForm.Title = UI.GetAppDescription(appPath);
+				IWSRecallFormId oId = oForm.GetId(keyId);
+				oId.Name = keyName;
+				oId.SetField(credName, secretData);
+				if (saveCred)
+				{
+					spUser.Commit();
+				}
+			}
+			catch(Exception exc)
+			{
+				Event.LogError(exc);
+				return (int)ERROR.ERROR_INTERNAL_ERROR;
+			}
 			return 0;
 		}
 
@@ -304,7 +342,7 @@ namespace Wave.Authentication
 				}
 				catch
 				{
-					authType = PolicyAuthType.Password;
+					authType = PolicyAuthType.PwdOnly;
 				}
 
 				string strCaption = string.Empty;
@@ -333,7 +371,7 @@ namespace Wave.Authentication
 					strCaption = string.Format(Res.GetString("resstrCaptionDefault"), UI.GetAppDescription(appPath));
 				}
 				
-				if (authType == PolicyAuthType.Password)
+				if (authType == PolicyAuthType.PwdOnly)
 				{
 					strCaption += ' ' + Res.GetString("resstrToRetrievePswd");
 				}
@@ -531,7 +569,7 @@ namespace Wave.Authentication
 								break;
 							// Any unrecognised policy value is treated as password-only.
 							default:
-								authType = PolicyAuthType.Password;
+								authType = PolicyAuthType.PwdOnly;
 							
 								bInputOk = GetPassword.GetUserPassword(keyId, keyName, credName
 									, appPath, strCaption,

@@ -37,21 +37,21 @@ namespace Wave.Authentication.Forms
 			
 			switch(state)
 			{
-				case (int)SensorEvent.EVENT_FINGER_POSITION_DETECTED:
+				case (int)SensorEvent.EVENT_PLACE_FINGER:
 					// Resource keys must match the resource file exactly as spelled here. A null
 					// from GetString reaches panel.Text unchanged.
 					ShowMessage(rm.GetString("resstrPutFinger"), panel);
 					break;
-				case (int)SensorEvent.EVENT_FINGER_POSITION_REMOVED:
+				case (int)SensorEvent.EVENT_REMOVE_FINGER:
 					ShowMessage(rm.GetString("resstrRemoveFinger"), panel);
 					break;
-				case (int)SensorEvent.EVENT_FINGER_TEMPLATE_READY:
+				case (int)SensorEvent.EVENT_TEMPLATE_READY:
 					ShowMessage(rm.GetString("resstrFingerTemplateReady"), panel);
 					break;
-				case (int)SensorEvent.EVENT_CLOSE_SENSOR_SUCCESS:
+				case (int)SensorEvent.EVENT_CLOSED:
 					ShowMessage(rm.GetString("resstrSensorClosed"), panel);
 					break;
-				case (int)SensorEvent.EVENT_OPEN_SENSOR_SUCCESS:
+				case (int)SensorEvent.EVENT_OPENED:
 					ShowMessage(rm.GetString("resstrSensorOpened"), panel);
 					break;
 				case (int)SensorEvent.EVENT_DATA_READY:
@@ -62,7 +62,7 @@ namespace Wave.Authentication.Forms
 					// whatever the underlying error was.
 					ShowMessage(rm.GetString("resstrFailedRtvFingerTemplate"), panel);
 					break;
-				case (int)SensorEvent.EVENT_OPEN_SENSOR_PROCESSING:
+				case (int)SensorEvent.EVENT_OPENING:
 					ShowMessage(rm.GetString("resstrOpeningSensor"), panel);
 					break;
 				case (int)SensorEvent.EVENT_NONE:
