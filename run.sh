@@ -44,7 +44,7 @@ on_display() {
 case "$1" in
     setup) setup ;;
     build) dotnet build Security.slnx ;;
-    test) on_display dotnet test tests/Security.Tests/Security.Tests.csproj ;;
+    test) shift; on_display dotnet test tests/Security.Tests/Security.Tests.csproj "$@" ;;
     start) shift; dotnet build example/Example.csproj -v q -nologo >/dev/null
            on_display mono example/bin/Example.exe "$@" ;;
     *) sed -n 2,8p "$0"; exit 2 ;;
