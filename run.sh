@@ -24,7 +24,7 @@ setup() {
     # The registry, event log and data server store of test and start runs, and the Winlogon key
     # that Windows itself has.
     mkdir -p "$STATE/home" "$STATE/eventlog" "$STATE/registry/LocalMachine/software/microsoft/windows nt/currentversion/winlogon"
-    chown -R "$RUN_AS" "$ROOT"
+    chown -R "$RUN_AS" "$ROOT" "$STATE"
 }
 
 # test and start run as the user, with the stand-ins' settings, on DISPLAY or else under Xvfb.
