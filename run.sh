@@ -36,6 +36,8 @@ if [ "$1" = test ] || [ "$1" = start ]; then
     export LD_LIBRARY_PATH="$ROOT/stubs/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
     export MONO_REGISTRY_PATH="$STATE/registry" MONO_EVENTLOG_TYPE="local:$STATE/eventlog"
     export DATASERVER_STORE="${DATASERVER_STORE:-$STATE/el-local_db.xml}" MONO_IOMAP=all
+    # The tools start from a backslash path, so Mono looks for their assemblies in stubs/bin here.
+    export MONO_PATH="$ROOT/stubs/bin"
 fi
 on_display() {
     if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi
