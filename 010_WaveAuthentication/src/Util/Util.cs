@@ -59,7 +59,7 @@ namespace Wave.Authentication.Util
 				return appPath;
 			}
 			string description = FileVersionInfo.GetVersionInfo(appPath).FileDescription;
-			return string.IsNullOrEmpty(description) ? Path.GetFileNameWithoutExtension(appPath) : description;
+			return string.IsNullOrWhiteSpace(description) ? Path.GetFileNameWithoutExtension(appPath) : description;
 		}
 	}
 
