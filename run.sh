@@ -35,7 +35,7 @@ if [ "$1" = test ] || [ "$1" = start ]; then
     fi
     export LD_LIBRARY_PATH="$ROOT/stubs/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
     export MONO_REGISTRY_PATH="$STATE/registry" MONO_EVENTLOG_TYPE="local:$STATE/eventlog"
-    export DATASERVER_STORE="${DATASERVER_STORE:-$STATE/el-local_db.xml}" MONO_IOMAP=all
+    export DATASERVER_STORE="${DATASERVER_STORE:-$STATE/el-local_db.xml}"
     # The tools start from a backslash path, so Mono looks for their assemblies in stubs/bin here.
     export MONO_PATH="$ROOT/stubs/bin"
 fi

@@ -9,7 +9,6 @@
 #include <libgen.h>
 #include <stdint.h>
 #include <stdio.h>
-#include <string.h>
 
 typedef int32_t HRESULT;
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;

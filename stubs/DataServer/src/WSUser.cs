@@ -215,7 +215,7 @@ namespace DataServer
     /// <summary>
     /// A handle on one form by uri: reads of a form not yet stored give nothing, writes create it.
     /// </summary>
-    [ComVisible(true), Guid("D4B3F0B2-6A1E-4C7B-8E59-0F3C2A9D7B14"), ClassInterface(ClassInterfaceType.None)]
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class WSRecallForm : IWSRecallForm
     {
         private readonly WSUser owner;
@@ -266,7 +266,7 @@ namespace DataServer
     /// <summary>
     /// A handle on one key id of a form; its display name is kept in the id's submit attribute.
     /// </summary>
-    [ComVisible(true), Guid("5C1B7E2D-93A4-4F08-B6D1-2E7A4C9F0A35"), ClassInterface(ClassInterfaceType.None)]
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class WSRecallFormId : IWSRecallFormId
     {
         private readonly WSRecallForm form;
@@ -329,7 +329,7 @@ namespace DataServer
         }
     }
 
-    [ComVisible(true), Guid("8E2A6C41-1F7B-4D93-A5C0-6B9E3D2F1C58"), ClassInterface(ClassInterfaceType.None)]
+    [ComVisible(true), ClassInterface(ClassInterfaceType.None)]
     public class WSEnumString : IEnumString
     {
         private readonly string[] names;
