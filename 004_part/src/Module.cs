@@ -5,11 +5,16 @@ using tdTSS_MIGRATIONSCHEME = System.UInt16;
 
 
 /// <summary>
-/// Every method in this class ignores its arguments and returns 0, so callers always see success.
-/// No handle, length or pointer is ever written, and no pointer is read.
+/// Every method in this class but Tspi_Hash_VerifySignature ignores its arguments and returns 0,
+/// so callers see success. No handle, length or pointer is ever written, and no pointer is read.
 /// </summary>
 class Module
 {
+    /// <summary>
+    /// TSS_E_FAIL from the service provider layer (TSS_LAYER_TSP 0x3000 | 0x002).
+    /// </summary>
+    private const uint TSS_E_FAIL = 0x3002;
+
     public static uint Tspi_SetAttribUint32(uint hObject, uint attribFlag, uint subFlag, uint ulAttrib)
     {
         return 0;
@@ -235,12 +240,12 @@ class Module
     }
 
     /// <summary>
-    /// Always returns 0 whatever the signature holds, so every signature passes verification
-    /// through this method.
+    /// No hash or key is held here to check the signature against, so no signature passes: it
+    /// returns TSS_E_FAIL whatever the signature holds.
     /// </summary>
     public static unsafe uint Tspi_Hash_VerifySignature(uint hHash, uint hKey, uint ulSignatureLength, byte* rgbSignature)
     {
-        return 0;
+        return TSS_E_FAIL;
     }
 
     public static unsafe uint Tspi_Hash_SetHashValue(uint hHash, uint ulHashValueLength, byte* rgbHashValue)
