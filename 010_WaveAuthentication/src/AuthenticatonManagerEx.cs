@@ -645,6 +645,7 @@ namespace Wave.Authentication
 							form.MessageString.Text = Res.GetString("resstrFailVerifyInput");
 						}
 						form.ShowDialog();
+						form.Dispose();
 						
 						bAuthorized = false;
 						_errCode = (int)ERROR.ERROR_AUTH_ERROR;
@@ -654,6 +655,11 @@ namespace Wave.Authentication
 			catch(Exception exc)
 			{
 				Event.LogError(exc);
+				// A failure with no code of its own is not an authorization.
+				if ((int)ERROR.ERROR_SUCCESS == _errCode)
+				{
+					_errCode = (int)ERROR.ERROR_AUTH_ERROR;
+				}
 			}							
 			Cursor.Current = Cursors.Default;
 
@@ -683,6 +689,7 @@ namespace Wave.Authentication
 					form.MessageString.Text = Res.GetString("resstrFailVerifyFinal");
 				}
 				form.ShowDialog();
+				form.Dispose();
 			}
 			
 			return _errCode;
