@@ -122,7 +122,7 @@ namespace MigrationManager
             {
                 lock (this)
                 {
-                    int count = m_aEventSinkHelpers.Count;
+                    int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                     for (int index = 0; index < count; index++)
                     {
                         IMigrationManagerEvents_SinkHelper sink = (IMigrationManagerEvents_SinkHelper)m_aEventSinkHelpers[index];
@@ -145,6 +145,19 @@ namespace MigrationManager
 
         public void Dispose()
         {
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (IMigrationManagerEvents_SinkHelper sink in m_aEventSinkHelpers)
+                    {
+                        m_ConnectionPoint.Unadvise(sink.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

@@ -71,8 +71,8 @@ namespace SensorControl
       {
         // The count is taken before removal. The loop breaks right after RemoveAt, so the count is
         // never used against the shortened list. A count of 1 here means the list has just become
-        // empty.
-        int SinkCount = this.m_aEventSinkHelpers.Count;
+        // empty. With no list (nothing added, or all removed) the count is 0.
+        int SinkCount = this.m_aEventSinkHelpers == null ? 0 : this.m_aEventSinkHelpers.Count;
         for(int index = 0; index < SinkCount; index++)
         {
           SensorControl._IATSensorEvents_SinkHelper _Impl_Sink = ((SensorControl._IATSensorEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -122,7 +122,7 @@ namespace SensorControl
     {
       lock(this)
       {
-        int SinkCount = this.m_aEventSinkHelpers.Count;
+        int SinkCount = this.m_aEventSinkHelpers == null ? 0 : this.m_aEventSinkHelpers.Count;
         for(int index = 0; index < SinkCount; index++)
         {
           SensorControl._IATSensorEvents_SinkHelper _Impl_Sink = ((SensorControl._IATSensorEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -153,8 +153,25 @@ namespace SensorControl
       this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.UCOMIConnectionPointContainer)(container));
     }
 
+    /// <summary>
+    /// Unadvises every sink still subscribed and releases the connection point; a later add
+    /// looks it up again.
+    /// </summary>
     public void Dispose()
     {
+      lock(this)
+      {
+        if(this.m_ConnectionPoint != null)
+        {
+          foreach(SensorControl._IATSensorEvents_SinkHelper _Impl_Sink in this.m_aEventSinkHelpers)
+          {
+            this.m_ConnectionPoint.Unadvise(_Impl_Sink.m_dwCookie);
+          }
+          System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+          this.m_ConnectionPoint = null;
+          this.m_aEventSinkHelpers = null;
+        }
+      }
       System.GC.SuppressFinalize(this);
     }
   }

@@ -98,7 +98,7 @@ namespace TrustedPlatformManager
             {
                 lock (this)
                 {
-                    int count = m_aEventSinkHelpers.Count;
+                    int count = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                     for (int index = 0; index < count; index++)
                     {
                         IPlatformManagerEvents_SinkHelper sink = (IPlatformManagerEvents_SinkHelper)m_aEventSinkHelpers[index];
@@ -121,6 +121,19 @@ namespace TrustedPlatformManager
 
         public void Dispose()
         {
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (IPlatformManagerEvents_SinkHelper sink in m_aEventSinkHelpers)
+                    {
+                        m_ConnectionPoint.Unadvise(sink.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

@@ -101,6 +101,8 @@ namespace Security.Tests
             _IATSensorEvents_Event events = Provider<_IATSensorEvents_Event>(typeof(_IATSensorEvents_Event), "SensorControl._IATSensorEvents_EventProvider", container);
             int calls = 0;
             SensorControl._IATSensorEvents_OnStatusChangeEventHandler handler = status => calls += status;
+            events.remove_OnStatusChange(handler);
+            events.remove_OnDataReady((status, raw, bmp, template) => { });
 
             events.add_OnStatusChange(handler);
             events.add_OnStatusChange(handler);
@@ -121,6 +123,12 @@ namespace Security.Tests
             events.add_OnDataReady((status, raw, bmp, template) => { });
             Assert.Equal(2, container.Lookups.Count);
             Assert.Single(TestConnectionPoint.Sinks);
+
+            // Disposing unadvises what is still subscribed; an add after it looks the point up again.
+            ((IDisposable)events).Dispose();
+            Assert.Empty(TestConnectionPoint.Sinks);
+            events.add_OnStatusChange(handler);
+            Assert.Equal(3, container.Lookups.Count);
         }
 
         [Fact]
@@ -134,6 +142,8 @@ namespace Security.Tests
             bool taken = false;
             MigrationManager.IMigrationManagerEvents_KeyGeneratedEventHandler keyHandler = uuid => generated = uuid;
             TrustedPlatformManager.IPlatformManagerEvents_OwnershipTakenEventHandler ownerHandler = () => taken = true;
+            migration.IMigrationManagerEvents_KeyGeneratedEvent -= keyHandler;
+            platform.OwnershipTaken -= ownerHandler;
 
             migration.IMigrationManagerEvents_KeyGeneratedEvent += keyHandler;
             platform.OwnershipTaken += ownerHandler;
@@ -148,6 +158,12 @@ namespace Security.Tests
 
             migration.IMigrationManagerEvents_KeyGeneratedEvent -= keyHandler;
             platform.OwnershipTaken -= ownerHandler;
+            Assert.Empty(TestConnectionPoint.Sinks);
+
+            migration.IMigrationManagerEvents_KeyGeneratedEvent += keyHandler;
+            platform.OwnershipTaken += ownerHandler;
+            ((IDisposable)migration).Dispose();
+            ((IDisposable)platform).Dispose();
             Assert.Empty(TestConnectionPoint.Sinks);
         }
 
