@@ -124,9 +124,8 @@ namespace Wave.Authentication.AMInterface
 				GetCredProc();
 				
 				data = this.data;
-				// retcode starts at -10001 and is only replaced when GetSecretEx returns; if
-				// GetCredProc catches an exception, the value from the last successful call, or
-				// -10001, is returned.
+				// retcode starts at -10001; GetCredProc sets it to GetSecretEx's result, or to
+				// CRED_GENERAL_FAILURE when it catches an exception.
 				return (int) retcode;
 			}
 			catch (Exception ex)
@@ -618,9 +617,14 @@ namespace Wave.Authentication.AMInterface
 				if(userNameIn != null && domainNameIn == null)
 				{
 					String[] names		= userNameIn.Split('\\');
-					foreach (String name in names)
+					// A name with no domain part is the user name alone.
+					if(names.Length == 1)
 					{
-						name.Trim();
+						names			= new String[] {"", names[0]};
+					}
+					for(int i = 0; i < names.Length; i++)
+					{
+						names[i]		= names[i].Trim();
 					}
 					if(names[0] != "")
 					{
@@ -793,9 +797,14 @@ namespace Wave.Authentication.AMInterface
 				if(userNameIn != null && domainNameIn == null)
 				{
 					String[] names		= userNameIn.Split('\\');
-					foreach (String name in names)
+					// A name with no domain part is the user name alone.
+					if(names.Length == 1)
 					{
-						name.Trim();
+						names			= new String[] {"", names[0]};
+					}
+					for(int i = 0; i < names.Length; i++)
+					{
+						names[i]		= names[i].Trim();
 					}
 					if(names[0] != "")
 					{
@@ -897,7 +906,6 @@ namespace Wave.Authentication.AMInterface
 														(IntPtr) this.hWnd,
 														ref this.data
 				);
-				// retcode is written only on success; the catch below leaves it as it was.
 				retcode						= (int) retVal;
 
 				Application.DoEvents();
@@ -905,6 +913,7 @@ namespace Wave.Authentication.AMInterface
 			catch (Exception ex)
 			{
 				Event.LogError(ex);
+				retcode						= (int) ExitCodes.CRED_GENERAL_FAILURE;
 			}
 		}
 
@@ -1146,7 +1155,7 @@ namespace Wave.Authentication.AMInterface
 			return retVal;
 		}
 
-		[System.Runtime.InteropServices.DispId(13)]
+		[System.Runtime.InteropServices.DispId(16)]
 		public int IsVaultKeyValid()
 		{
 			int retVal					= (int) ExitCodes.SUCCESS;
@@ -1366,7 +1375,7 @@ namespace Wave.Authentication.AMInterface
 			}
 			catch(Exception ex)
 			{
-
+				Event.LogError(ex);
 			}
 		}
 	}

@@ -20,6 +20,7 @@ namespace Security.Tests
             AMCredential credential = new AMCredential();
             Assert.Equal(Code(ExitCodes.USER_NOT_INITIALIZED), credential.IsUserEnrolled(null, null));
             Assert.Equal(Code(ExitCodes.USER_NOT_INITIALIZED), credential.IsVaultKeyValid());
+            Assert.Equal(Code(ExitCodes.USER_NOT_INITIALIZED), credential.IsUserEnrolled("user1", null));
             Enroll();
             credential.UpdateUser();
             Assert.Equal(0, credential.IsUserEnrolled(null, null));
@@ -28,6 +29,7 @@ namespace Security.Tests
             using (Dialogs dialogs = new Dialogs())
             {
                 Assert.Equal(Code(ExitCodes.ALREADY_ENROLLED), new AMCredential().EnrollUser(null, null, IntPtr.Zero));
+                Assert.Equal(Code(ExitCodes.ALREADY_ENROLLED), new AMCredential().EnrollUser("user1", null, IntPtr.Zero));
                 Assert.Empty(dialogs.Seen);
             }
         }
