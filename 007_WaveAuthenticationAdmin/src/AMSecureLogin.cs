@@ -132,6 +132,13 @@ namespace Wave.Authentication.Admin
                     retVal = Utilities.AMInterfaceErrors.AM_E_INTERNAL_ERROR;
                 }
             }
+            finally
+            {
+                if (ginaRegKey != null)
+                {
+                    ginaRegKey.Close();
+                }
+            }
 
             return retVal;
         }
@@ -164,17 +171,16 @@ namespace Wave.Authentication.Admin
                 iniRetVal =(string) ginaRegKey.GetValue(GinaEnPolicyRegName).ToString();
 
                 // The registered value is a full path, for example "C:\Program Files\Northwind
-                // Labs\Authentication Manager\wsGina.dll", so only the last part is compared. The
-                // comparison is case-sensitive.
+                // Labs\Authentication Manager\wsGina.dll", so only the last part is compared,
+                // with surrounding spaces and letter case ignored as for any Windows file name.
                 string[] words = iniRetVal.Split( '\\');
           
                 // note DLL name registered may look like :c:\programfiles\vinmgmt\wsgina.dll so parse the DLL name out
                 foreach(string s in words)
                 {
-                    s.Trim();
-                    if (s == GinaEnPolicyValue) // GinaEnPolicyValue = wsgina.dll
+                    if (String.Compare(s.Trim(), GinaEnPolicyValue, true) == 0) // GinaEnPolicyValue = wsgina.dll
                     {
-                        iniRetVal = s;
+                        iniRetVal = GinaEnPolicyValue;
                         break;
                     }
                 }
@@ -192,6 +198,13 @@ namespace Wave.Authentication.Admin
             catch
             {
                 retval = -1;
+            }
+            finally
+            {
+                if (ginaRegKey != null)
+                {
+                    ginaRegKey.Close();
+                }
             }
 
             return retval;

@@ -94,14 +94,10 @@ namespace Wave.Authentication.Admin
                 //get executable based on version
                 string strPath =  Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles);
                 strPath += "\\Northwind Labs\\Authentication Manager\\UtilEnroll.exe";
-                Process.Start(strPath);
-
-                // check for completion
-                System.Diagnostics.Process[] procesArray = Process.GetProcessesByName("UtilEnroll");
-                int numProc = procesArray.Length;
-                if (numProc != 0)
+                // check for completion of the instance started here
+                using (Process proc = Process.Start(strPath))
                 {
-                    procesArray[0].WaitForExit();
+                    proc.WaitForExit();
                 }
             }
             catch (System.Exception)
@@ -283,14 +279,10 @@ namespace Wave.Authentication.Admin
                     //get executable based on version
                     string strPath =  Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles);
                     strPath += "\\Northwind Labs\\Authentication Manager\\utiladmin.exe";
-                    Process.Start(strPath, "-page ManageUsers");
-
-                    // check for completion
-                    Process[] procesArray = Process.GetProcessesByName("UtilAdmin");
-                    int numProc = procesArray.Length;
-                    if (numProc != 0)
+                    // check for completion of the instance started here
+                    using (Process proc = Process.Start(strPath, "-page ManageUsers"))
                     {
-                        procesArray[0].WaitForExit();
+                        proc.WaitForExit();
                     }
                 }
                 catch

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Configuration.Install;
 using System.IO;
-using System.Threading;
 using Microsoft.Win32;
 using Wave.Authentication.Admin;
 using Wave.Authentication.AMInterface;
@@ -40,9 +39,6 @@ namespace Security.Tests
             AMUserProfile profile = new AMUserProfile();
             Assert.NotEqual(OK, profile.isTemplateEnrolled());
             Assert.Equal(OK, profile.EnrollTemplate());
-            // Under Mono the tool's process is named mono, so EnrollTemplate cannot wait for it.
-            for (int i = 0; i < 100 && !Store.Contains("<template"); i++)
-                Thread.Sleep(100);
             Assert.Equal(OK, new AMUserProfile().isTemplateEnrolled());
             Assert.Equal(0, new AMCredential().IsFingerEnrolled());
 
