@@ -109,10 +109,15 @@ namespace Wave.SecureStorage
                 ProcessStartInfo info = new ProcessStartInfo(serverpath);
                 info.ErrorDialog=false;
                 info.Arguments="/Service";
-                Process proc = Process.Start(info);
-                // Waits at most 2000 ms; registration may still be running when Commit returns,
-                // and the exit code is never checked.
-                proc.WaitForExit(2000);
+                // Waits for the registration to end; a failing exit code fails the commit.
+                using (Process proc = Process.Start(info))
+                {
+                    proc.WaitForExit();
+                    if (proc.ExitCode != 0)
+                    {
+                        throw new InstallException("DataServer registration failed with exit code " + proc.ExitCode);
+                    }
+                }
                 return;
             }
         }
