@@ -30,7 +30,7 @@ namespace Wave.Authentication.AMInterface
 		/// </summary>
 		IPlatformManager pmanager	= null;
 		string data					= String.Empty;
-		int retcode					= -10001;
+		int retcode					= (int) ErrorCode.Unknown;
 		string hostName;
 		string domainName;
 		string keyId;
@@ -124,9 +124,9 @@ namespace Wave.Authentication.AMInterface
 				GetCredProc();
 				
 				data = this.data;
-				// retcode starts at -10001; GetCredProc sets it to GetSecretEx's result, or to
+				// retcode starts at Unknown; GetCredProc sets it to GetSecretEx's result, or to
 				// CRED_GENERAL_FAILURE when it catches an exception.
-				return (int) retcode;
+				return retcode;
 			}
 			catch (Exception ex)
 			{
@@ -189,7 +189,7 @@ namespace Wave.Authentication.AMInterface
 
 					data = this.data;
 
-					return (int) retcode;	
+					return retcode;	
 				}
 				finally
 				{
@@ -309,7 +309,7 @@ namespace Wave.Authentication.AMInterface
 											credName, 
 											appName, 
 											AuthenticationManager.OperationType.ADD_SECRET,
-											(IntPtr) this.hWnd, 
+											this.hWnd, 
 											spUser
 											);
 						// Restores the wait cursor, since the authorization dialog may have
@@ -429,7 +429,7 @@ namespace Wave.Authentication.AMInterface
 											credName,
 											appName,
 											AuthenticationManager.OperationType.GET_SECRET,
-											(IntPtr) this.hWnd, 
+											this.hWnd, 
 											user
 											);
 					Cursor.Current				= Cursors.WaitCursor;
@@ -534,7 +534,7 @@ namespace Wave.Authentication.AMInterface
 										credName,
 										System.Windows.Forms.Application.ExecutablePath,
 										AuthenticationManager.OperationType.REMOVE_SECRET,
-										(IntPtr) this.hWnd, 
+										this.hWnd, 
 										spUser
 										);
 					Cursor.Current				= Cursors.WaitCursor;
@@ -677,7 +677,7 @@ namespace Wave.Authentication.AMInterface
 						credName,
 						appName, 
 						AuthenticationManager.OperationType.INITIALIZE_VAULT,
-						(IntPtr) this.hWnd, 
+						this.hWnd, 
 						spUser
 					);
 					Cursor.Current				= Cursors.WaitCursor;
@@ -903,10 +903,10 @@ namespace Wave.Authentication.AMInterface
 														this.dlgLabel, 
 														this.dlgBitmapPath,
 														appName, 
-														(IntPtr) this.hWnd,
+														this.hWnd,
 														ref this.data
 				);
-				retcode						= (int) retVal;
+				retcode						= retVal;
 
 				Application.DoEvents();
 			}
@@ -1094,7 +1094,7 @@ namespace Wave.Authentication.AMInterface
 				if(spUser != null)
 				{
 						retVal				= authMgr.ChangeVaultPassword(
-								(IntPtr) hWnd, 
+								hWnd, 
 								spUser
 							);
 				}
@@ -1231,7 +1231,7 @@ namespace Wave.Authentication.AMInterface
 						null,
 						System.Windows.Forms.Application.ExecutablePath,
 						AuthenticationManager.OperationType.CLEAR_VAULT,
-						(IntPtr) this.hWnd, 
+						this.hWnd, 
 						spUser
 					);
 					Cursor.Current				= Cursors.WaitCursor;

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using Wave.Authentication.Admin;
 using Wave.Authentication.AMInterface;
 using Wave.Configuration;
+using Wave.Authentication.Common;
 
 namespace Wave.Authentication.Admin
 {
@@ -135,12 +136,12 @@ namespace Wave.Authentication.Admin
             try
             {
                 //check before enabling
-                if ((authType == 1 || 
-                    authType == 2)
+                if ((authType == (int)PolicyAuthType.PwdOrBio || 
+                    authType == (int)PolicyAuthType.PwdAndBio)
                     )
                 {
                     AMUserProfile amProfile = new AMUserProfile();
-                    // Auth types 1 and 2 need an enrolled fingerprint, so enrollment is offered
+                    // PwdOrBio and PwdAndBio need an enrolled fingerprint, so enrollment is offered
                     // once, then checked again.
                     if (amProfile.isTemplateEnrolled() != Utilities.AMInterfaceErrors.AM_S_OK)
                     {
@@ -148,9 +149,9 @@ namespace Wave.Authentication.Admin
                     }
                     if (amProfile.isTemplateEnrolled() != Utilities.AMInterfaceErrors.AM_S_OK)
                     {
-                        // Falls back to 0 when no template exists after the enrollment attempt, so
-                        // the stored value can differ from the one asked for.
-                        authType = 0;
+                        // Falls back to PwdOnly when no template exists after the enrollment attempt,
+                        // so the stored value can differ from the one asked for.
+                        authType = (int)PolicyAuthType.PwdOnly;
                     }
                 }
                 Wave.Configuration.IntegerPolicy    pwdCacheAuthType = userPolicies["Password Vault Authentication Type"] as Wave.Configuration.IntegerPolicy;

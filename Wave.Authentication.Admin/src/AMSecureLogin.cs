@@ -64,16 +64,17 @@ namespace Wave.Authentication.Admin
                 {
                     AMUserProfile amAdminprofile = new AMUserProfile();
                     // An admin check is required because the key is under HKEY_LOCAL_MACHINE; the
-                    // inner catch also maps failures of the check itself to -10013.
+                    // inner catch also maps failures of the check itself to
+                    // ERROR_POLICY_ACCESS_DENIED.
                     if (amAdminprofile.isAdministator() != Utilities.AMInterfaceErrors.AM_S_OK)
                     {
-                        retVal = -10013;
+                        retVal = (int)ErrorCode.ERROR_POLICY_ACCESS_DENIED;
                         throw (new System.Exception("Cannot modify gina policy. User does not have admin rights. ERROR = " + retVal.ToString()));
                     }
                 }
                 catch 
                 {
-                    retVal = -10013;
+                    retVal = (int)ErrorCode.ERROR_POLICY_ACCESS_DENIED;
                     throw (new System.Exception("Cannot modify gina policy. User does not have admin rights. ERROR = " + retVal.ToString()));
                 }
 
@@ -88,7 +89,7 @@ namespace Wave.Authentication.Admin
                 }
                 if (ginaRegKey == null)
                 {
-                    retVal = -10011;
+                    retVal = (int)ErrorCode.ERROR_REGISTRY_ACCESS_FAILED;
                     throw (new System.Exception("Cannot open registry entry. ERROR = " + retVal.ToString()));
                 }
 
@@ -102,7 +103,7 @@ namespace Wave.Authentication.Admin
                         amProfile.Initialize();
                         if (amProfile.isUserInitialized() != Utilities.AMInterfaceErrors.AM_S_OK)
                         {
-                            retVal = -10014;
+                            retVal = (int)ErrorCode.ERROR_INITIALIZATION_FAILED;
                             throw (new System.Exception("Failed to initialize the user. ERROR = " + retVal.ToString()));
                         }
                     }
@@ -125,8 +126,8 @@ namespace Wave.Authentication.Admin
             {
                 //log the message for diag ; however return a generic error code so as not to leave a hacking trail
                 Wave.Authentication.Common.Event.LogError(ex);
-                // Specific codes set before a throw (-10011, -10013, -10014) are kept; any other
-                // exception becomes AM_E_INTERNAL_ERROR.
+                // Specific codes set before a throw (registry access, policy access, initialization)
+                // are kept; any other exception becomes AM_E_INTERNAL_ERROR.
                 if (retVal == Utilities.AMInterfaceErrors.AM_S_OK)
                 {
                     retVal = Utilities.AMInterfaceErrors.AM_E_INTERNAL_ERROR;
@@ -168,7 +169,7 @@ namespace Wave.Authentication.Admin
               
                 // A missing GinaDLL value makes ToString throw, so the method returns -1 rather
                 // than 0 when the value is absent.
-                iniRetVal =(string) ginaRegKey.GetValue(GinaEnPolicyRegName).ToString();
+                iniRetVal = ginaRegKey.GetValue(GinaEnPolicyRegName).ToString();
 
                 // The registered value is a full path, for example "C:\Program Files\Northwind
                 // Labs\Authentication Manager\wsGina.dll", so only the last part is compared,
@@ -235,19 +236,19 @@ namespace Wave.Authentication.Admin
                     AMUserProfile amProfile = new AMUserProfile();
                     if (amProfile.isAdministator() != Utilities.AMInterfaceErrors.AM_S_OK)
                     {
-                        retVal = -10013;
+                        retVal = (int)ErrorCode.ERROR_POLICY_ACCESS_DENIED;
                         throw (new System.Exception("Cannot modify gina policy. User does not have admin rights. ERROR = " + retVal.ToString()));
                     }
                 }
                 catch 
                 {
-                    retVal = -10013;
+                    retVal = (int)ErrorCode.ERROR_POLICY_ACCESS_DENIED;
                     throw (new System.Exception("Cannot modify gina policy. User does not have admin rights. ERROR = " + retVal.ToString()));
                 }
 
                 //check before enabling
-                if ((authType == 1 || 
-                    authType == 2)
+                if ((authType == (int)PolicyAuthType.PwdOrBio || 
+                    authType == (int)PolicyAuthType.PwdAndBio)
                     )
                 {
                     AMUserProfile amProfile = new AMUserProfile();
@@ -257,13 +258,13 @@ namespace Wave.Authentication.Admin
                     }
                     if (amProfile.isTemplateEnrolled() != Utilities.AMInterfaceErrors.AM_S_OK)
                     {
-                        authType = 0;
+                        authType = (int)PolicyAuthType.PwdOnly;
                     }
                 }
                 // Writes at machine scope, unlike AMPwdCache, so the admin check above guards it.
                 // No read-back check follows.
                 Wave.Configuration.IntegerPolicy    ginaAuthType   = machinePolicies["Secure Logon Authentication Type"] as Wave.Configuration.IntegerPolicy;
-                ginaAuthType.Value = Convert.ToInt32(authType);
+                ginaAuthType.Value = authType;
                 retVal = Utilities.AMInterfaceErrors.AM_S_OK;
             }
             catch (Exception ex)

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using Wave.Authentication.Admin;
 using Wave.Authentication.AMInterface;
 using System.Security.Principal;
+using Wave.Authentication.Common;
 
 namespace Wave.Authentication.Admin
 {
@@ -48,7 +49,7 @@ namespace Wave.Authentication.Admin
                 amCred = new AMCredential();
                 // A user with no finger enrolled yet is marked so that UpdateUser runs after the
                 // first successful enrollment.
-                if (amCred.IsFingerEnrolled() != 0)
+                if (amCred.IsFingerEnrolled() != Utilities.AMInterfaceErrors.AM_S_OK)
                 {
                     updateUser = true;
                 }
@@ -168,9 +169,8 @@ namespace Wave.Authentication.Admin
             {
                 try
                 {
-                    System.IntPtr parentWnd = new IntPtr(0);
                     // A zero parent window handle means the enrollment UI has no owner window.
-                    retVal = amCred.EnrollUser(null,null,parentWnd);
+                    retVal = amCred.EnrollUser(null,null,IntPtr.Zero);
                 }
                 catch (System.Exception)
                 {
@@ -199,8 +199,7 @@ namespace Wave.Authentication.Admin
             {
                 try
                 {
-                    System.IntPtr parentWnd = new IntPtr(0);
-                    retVal = amCred.ReEnrollUser(parentWnd);
+                    retVal = amCred.ReEnrollUser(IntPtr.Zero);
                 }
                 catch (System.Exception)
                 {
@@ -249,9 +248,9 @@ namespace Wave.Authentication.Admin
                 }
                 else
                 {
-                    // Non-admin callers get -10004 here, but callers in AMSecureLogin replace any
-                    // non-OK result with -10013.
-                    retVal = -10004;
+                    // Non-admin callers get Failed here, but callers in AMSecureLogin replace any
+                    // non-OK result with ERROR_POLICY_ACCESS_DENIED.
+                    retVal = (int)ErrorCode.Failed;
                 }
 
             }
