@@ -22,27 +22,8 @@ namespace SensorControl
     /// </summary>
     private void Init()
     {
-      System.Runtime.InteropServices.UCOMIConnectionPoint temp_connection_point = null;
-      System.Guid iid = new System.Guid(new byte[] {
-                        115,
-                        231,
-                        130,
-                        102,
-                        216,
-                        4,
-                        241,
-                        71,
-                        178,
-                        239,
-                        247,
-                        35,
-                        224,
-                        223,
-                        21,
-                        154});
-
-      this.m_ConnectionPointContainer.FindConnectionPoint(ref iid, out temp_connection_point);
-      this.m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(temp_connection_point));
+      System.Guid iid = typeof(SensorControl._IATSensorEvents).GUID;
+      this.m_ConnectionPointContainer.FindConnectionPoint(ref iid, out this.m_ConnectionPoint);
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
 

@@ -8,7 +8,7 @@ namespace TrustedPlatformManager
     /// Member order fixes the vtable slots and must not change. The DispIds serve late-bound
     /// callers, and the TypeLibType flags mark the interface as dual.
     /// </summary>
-    [ComImport, Guid("C3953077-F643-4D57-AEDF-B12FAF34091D"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("C3953077-F643-4D57-AEDF-B12FAF34091D"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IPlatformManagerEx
     {
         /// <summary>
