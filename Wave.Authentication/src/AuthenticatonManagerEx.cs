@@ -184,7 +184,7 @@ namespace Wave.Authentication
 					return status;
 				}
 
-				bAuthorized = (status == 0);
+				bAuthorized = (status == (int)ERROR.ERROR_SUCCESS);
 				if (!bAuthorized)
 				{
 					return (int)ERROR.ERROR_ACCESS_DENIED;
@@ -251,7 +251,7 @@ namespace Wave.Authentication
 				{
 					return status;
 				}
-				if (status != 0)
+				if (status != (int)ERROR.ERROR_SUCCESS)
 				{
 					return (int)ERROR.ERROR_ACCESS_DENIED;
 				}
@@ -294,9 +294,7 @@ namespace Wave.Authentication
 				, ComHelper.RpcImpLevel.Delegate
 				, ComHelper.OleAuthCap.DynamicCloaking);
 			
-			IWSUser2 spUser = (IWSUser2)pObj;
-
-			return spUser;
+			return (IWSUser2)pObj;
 		}
 
 		[DispId(8)]
